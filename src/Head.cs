@@ -201,7 +201,7 @@ namespace Kraken
             // Render arm parts
             foreach (ModelMesh mesh in m.Meshes)
             {
-                foreach (BasicEffect effect in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
                     effect.CurrentTechnique = this.effect.Techniques["Textured"];
                     effect.Parameters["xWorld"].SetValue(world);

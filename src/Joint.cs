@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Media;
 
 namespace Kraken
 {
@@ -157,7 +155,7 @@ namespace Kraken
                 // so the triangle fills the gap on the outside of the bend.
                 if (getAngleDiff() < 0)
                 {
-                    if (suckerSide == Side.Left)
+                    if (suckerSide == Side.LEFT)
                     {
                         vertices[2] = new VertexPositionNormalTexture(Util.Relative(this, segmentAngle, offsetDist, size), new Vector3(0, 0, -1), new Vector2(1, 1));
                         vertices[1] = new VertexPositionNormalTexture(Util.Relative(this, jointAngle, -offsetDist, size), new Vector3(0, 0, -1), new Vector2(1, 0));
@@ -173,7 +171,7 @@ namespace Kraken
                 }
                 else
                 {
-                    if (suckerSide == Side.Left)
+                    if (suckerSide == Side.LEFT)
                     {
                         vertices[2] = new VertexPositionNormalTexture(Util.Relative(this, segmentAngle, offsetDist, -size), new Vector3(0, 0, -1), new Vector2(0, 1));
                         vertices[1] = new VertexPositionNormalTexture(Util.Relative(this, jointAngle, -offsetDist, size), new Vector3(0, 0, -1), new Vector2(1, 0));

@@ -120,7 +120,7 @@ namespace Kraken
             // Render plane parts
             foreach (ModelMesh mesh in model.Meshes)
             {
-                foreach (BasicEffect effect in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
 
                     effect.CurrentTechnique = this.effect.Techniques["Textured"];
@@ -141,7 +141,7 @@ namespace Kraken
             // Render propeller parts
             foreach (ModelMesh mesh in prop.Meshes)
             {
-                foreach (BasicEffect effect in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
 
                     effect.CurrentTechnique = this.effect.Techniques["Textured"];

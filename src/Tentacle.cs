@@ -151,11 +151,9 @@ namespace Kraken
             if (boost == true)
             {
                 Vector3 tp = top.getPosition();
-                // Assumes the map always returns an enemy; a null here would throw.
+                // The map returns null once no enemy is left; then there is nothing to attack.
                 Enemy closest = game.GetMap().getClosestEnemy(tp);
-                Vector3 cp = closest.GetPosition();
-                float dist = (tp - cp).Length();
-                if (dist < MAX_ATTACK_DIST)
+                if (closest != null && (tp - closest.GetPosition()).Length() < MAX_ATTACK_DIST)
                 {
                     target = closest;
                 }
