@@ -1,11 +1,10 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Kraken
 {
     /// <summary>
-    /// The smoke that a crashing plane trails: slow, spinning puffs that rise and spread.
+    /// The smoke that a crashing plane trails: slow, spinning puffs that spread.
     /// </summary>
     public class SmokePlumeParticleSystem : ParticleSystem
     {
@@ -31,13 +30,6 @@ namespace Kraken
             maxRotationSpeed = MathHelper.PiOver4;
             spriteBlendMode = SpriteBlendMode.AlphaBlend;
             DrawOrder = 100;
-        }
-
-        protected override void InitializeParticle(Particle p, Vector2 where)
-        {
-            base.InitializeParticle(p, where);
-            // Screen Y grows downward, so the smoke rises with a negative Y speed.
-            p.Velocity.Y = -Math.Abs(p.Velocity.Y);
         }
     }
 }

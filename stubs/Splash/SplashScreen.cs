@@ -28,10 +28,10 @@ namespace XNAUKUG.Splash
         {
             Form form = new Form();
             form.StartPosition = FormStartPosition.CenterScreen;
-            form.ClientSize = new Size(420, 40 + 30 * contributors.Length);
+            form.ClientSize = new Size(560, 50 + 25 * contributors.Length);
             Label label = new Label();
             label.Dock = DockStyle.Fill;
-            label.Font = new Font(FontFamily.GenericSansSerif, 12);
+            label.Font = new Font(FontFamily.GenericSansSerif, 11);
             label.Padding = new Padding(20);
             foreach (Contributor contributor in contributors)
             {
