@@ -44,15 +44,14 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public static readonly VertexElement[] VertexElements = new VertexElement[3];
 
+        /// <summary>
+        /// Only the position is drawn: fills are flat, so normal and texture coordinate go unused.
+        /// </summary>
         public Vector3 Position;
-        public Vector3 Normal;
-        public Vector2 TextureCoordinate;
 
         public VertexPositionNormalTexture(Vector3 position, Vector3 normal, Vector2 textureCoordinate)
         {
             Position = position;
-            Normal = normal;
-            TextureCoordinate = textureCoordinate;
         }
     }
 
