@@ -246,6 +246,9 @@ namespace Kraken
             if (GamePad.GetState(PlayerIndex.One).Buttons.Start == ButtonState.Pressed)
             {
                 game.SetState(GameState.Menu);
+                // Nothing more of this map runs, so no enemy adds its particles back to the
+                // components that the menu has just cleared.
+                return;
             }
 
             // check to see if the kraken is emerging

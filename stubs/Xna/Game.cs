@@ -204,7 +204,7 @@ namespace Microsoft.Xna.Framework
             form.Text = Window.Title;
             form.ClientSize = new System.Drawing.Size(Window.ClientBounds.Width, Window.ClientBounds.Height);
             form.KeyDown += (sender, e) => Keyboard.down.Add((Keys)e.KeyCode);
-            form.KeyUp += (sender, e) => Keyboard.down.RemoveAll(k => k == (Keys)e.KeyCode);
+            form.KeyUp += (sender, e) => Keyboard.released.Add((Keys)e.KeyCode);
             Timer timer = new Timer();
             timer.Interval = (int)tick.TotalMilliseconds;
             timer.Tick += (sender, e) => Tick();
@@ -233,6 +233,8 @@ namespace Microsoft.Xna.Framework
         {
             GameTime gameTime = new GameTime(tick);
             Update(gameTime);
+            Keyboard.down.RemoveAll(Keyboard.released.Contains);
+            Keyboard.released.Clear();
             if (exiting)
             {
                 return;

@@ -42,6 +42,11 @@ namespace Microsoft.Xna.Framework.Input
     public static class Keyboard
     {
         internal static List<Keys> down = new List<Keys>();
+        /// <summary>
+        /// Keys let go since the last tick: they stay down until the game has read them once, so
+        /// that a tap shorter than a tick is not lost.
+        /// </summary>
+        internal static List<Keys> released = new List<Keys>();
 
         public static KeyboardState GetState()
         {

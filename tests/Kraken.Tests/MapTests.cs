@@ -127,8 +127,10 @@ namespace Kraken.Tests
 
             game.Step(Keys.Enter);
             Assert.Equal(GameState.Playing, Play.Field<GameState>(game, "state"));
+            game.Step(Keys.B);
             game.Step(Keys.Home);
             Assert.Equal(GameState.Menu, Play.Field<GameState>(game, "state"));
+            Assert.Empty(Play.Components<DrawableGameComponent>(game));
             Assert.Equal(0, Play.Field<int>(Play.Field<Menu>(game, "menu"), "selectedItem"));
         }
     }
