@@ -340,6 +340,7 @@ namespace Kraken
                         SetState(MapState.Playing, LevelState.Level3);
                         break;
                     case (LevelState.Level3):
+                        this.time = 0;
                         SetState(MapState.Dying, LevelState.Level3);
                         break;
                     default:

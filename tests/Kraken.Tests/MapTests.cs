@@ -103,6 +103,11 @@ namespace Kraken.Tests
             Play.Set(map, "time", 30984);
             game.Step();
             Assert.Equal(MapState.Dying, State(game));
+            // Dying comes once: the enemies are not spawned again on every frame.
+            game.Step();
+            int systems = Play.Components<BubbleParticleSystem>(game).Length;
+            Play.Steps(game, 10);
+            Assert.Equal(systems, Play.Components<BubbleParticleSystem>(game).Length);
 
             game = Play.Level1();
             map = game.GetMap();
