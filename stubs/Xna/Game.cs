@@ -209,10 +209,7 @@ namespace Microsoft.Xna.Framework
             timer.Interval = (int)tick.TotalMilliseconds;
             timer.Tick += (sender, e) => Tick();
             timer.Start();
-            if (!exiting)
-            {
-                Application.Run(form);
-            }
+            Application.Run(form);
             timer.Stop();
         }
 
