@@ -133,6 +133,7 @@ namespace Kraken
                     break;
                 case Keys.B:
                     SetState(MapState.Playing, LevelState.Level1);
+                    this.time = 0;
                     head.SetPosition(new Vector3(head.GetPosition().X, -75.0f, 0.0f));
                     leftTentacle.SetPosition(new Vector3(leftTentacle.GetPosition().X, -129f, leftTentacle.GetPosition().Z));
                     rightTentacle.SetPosition(new Vector3(rightTentacle.GetPosition().X, -130f, rightTentacle.GetPosition().Z));
@@ -145,12 +146,14 @@ namespace Kraken
                     break;
                 case Keys.N:
                     SetState(MapState.Playing, LevelState.Level2);
+                    this.time = 0;
                     head.SetPosition(new Vector3(head.GetPosition().X, -75.0f, 0.0f));
                     leftTentacle.SetPosition(new Vector3(leftTentacle.GetPosition().X, -129f, leftTentacle.GetPosition().Z));
                     rightTentacle.SetPosition(new Vector3(rightTentacle.GetPosition().X, -130f, rightTentacle.GetPosition().Z));
                     break;
                 case Keys.M:
                     SetState(MapState.Playing, LevelState.Level3);
+                    this.time = 0;
                     head.SetPosition(new Vector3(head.GetPosition().X, -75.0f, 0.0f));
                     leftTentacle.SetPosition(new Vector3(leftTentacle.GetPosition().X, -129f, leftTentacle.GetPosition().Z));
                     rightTentacle.SetPosition(new Vector3(rightTentacle.GetPosition().X, -130f, rightTentacle.GetPosition().Z));
@@ -325,8 +328,8 @@ namespace Kraken
             // timer logic
             time += gameTime.ElapsedGameTime.Milliseconds;
 
-            // level time = 30 seconds
-            if ((this.time / 1000) > 30)
+            // level time = 30 seconds; a dying kraken stays dead
+            if ((this.state != MapState.Dying) && ((this.time / 1000) > 30))
             {
                 // go to the next level
                 switch (this.level)

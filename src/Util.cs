@@ -54,14 +54,15 @@ namespace Kraken
         /// <returns></returns>
         public static bool lineSphereIntersection(Vector3 before, Vector3 after, BoundingSphere sphere)
         {
-            // dir is not normalised, so the ray distance and dir.Length() are measured in the same
-            // units.
+            // The ray takes the unit direction, so its hit distance and dir.Length() are both
+            // measured in world units.
             Vector3 dir = after - before;
-            Ray ray = new Ray(before, dir);
+            Ray ray = new Ray(before, Vector3.Normalize(dir));
             float? collide = ray.Intersects(sphere);
             // The hit must lie within the segment length. A sphere beyond the end point is not a
-            // hit, even if the infinite ray would reach it.
-            if (!collide.HasValue || collide.Value > dir.Length())
+            // hit, even if the infinite ray would reach it; nor is a miss or the undefined (NaN)
+            // distance of a segment of zero length that starts outside the sphere.
+            if (!(collide <= dir.Length()))
             {
                 return false;
             }

@@ -59,6 +59,12 @@ namespace Microsoft.Xna.Framework
             Z /= length;
         }
 
+        public static Vector3 Normalize(Vector3 value)
+        {
+            value.Normalize();
+            return value;
+        }
+
         public static Vector3 Transform(Vector3 position, Matrix matrix)
         {
             System.Numerics.Vector3 v = System.Numerics.Vector3.Transform(position.ToNumerics(), matrix.M);
@@ -136,7 +142,7 @@ namespace Microsoft.Xna.Framework
 
         /// <summary>
         /// The distance along the ray, in world units, to where it enters the sphere: 0 when it
-        /// starts inside, null when it misses.
+        /// starts inside, null when it misses. As in XNA, Direction is taken to be a unit vector.
         /// </summary>
         public float? Intersects(BoundingSphere sphere)
         {
@@ -147,7 +153,6 @@ namespace Microsoft.Xna.Framework
                 return 0f;
             }
             Vector3 dir = Direction;
-            dir.Normalize();
             float along = toCenter.X * dir.X + toCenter.Y * dir.Y + toCenter.Z * dir.Z;
             float miss2 = toCenter.LengthSquared() - along * along;
             if (along < 0 || miss2 > radius2)

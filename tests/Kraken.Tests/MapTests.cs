@@ -66,8 +66,11 @@ namespace Kraken.Tests
         {
             Game game = Play.Level1();
             Enemy enemy = Play.Enemies(game)[0];
-            Play.Set(enemy, "position", Tip(game, "leftTentacle").getPosition() + new Vector3(40, 0, 0));
+            Play.Set(enemy, "position", Tip(game, "leftTentacle").getPosition() + new Vector3(60, 0, 0));
 
+            // A frame's sweep of the tip reaches 32 units, short of the sphere's edge at 43.
+            game.Step(Keys.Q);
+            Assert.Equal(EnemyState.Moving, enemy.GetState());
             Play.Steps(game, 10, Keys.Q);
 
             Assert.NotEqual(EnemyState.Moving, enemy.GetState());
@@ -121,6 +124,10 @@ namespace Kraken.Tests
             game.Step(Keys.V);
             Assert.Equal(MapState.Dying, State(game));
             Assert.Equal(HeadState.Dying, Play.Field<HeadState>(map.getHead(), "state"));
+            // A dead kraken stays dead once the level's time is up.
+            Play.Set(map, "time", 30984);
+            game.Step();
+            Assert.Equal(MapState.Dying, State(game));
         }
 
         [Fact]
