@@ -70,8 +70,8 @@ namespace Kraken
 
             // get the model from the pipeline
             model_norm = LoadGraphicsContent(model_norm, "Resources/Tentacle");
-            // Each call replaces the content manager and the textures array, so after construction
-            // both belong to the last model loaded.
+            // All three load through one content manager, and each model keeps its own textures
+            // in its Tag.
             model_dead = LoadGraphicsContent(model_dead, "Resources/Tentacle_dead");
             model_smile = LoadGraphicsContent(model_smile, "Resources/Tentacle_smile");
         }
@@ -130,8 +130,11 @@ namespace Kraken
 
         public virtual Model LoadGraphicsContent(Model m, string filename)
         {
-            // Create a new content manager to load content used just by this scene.
-            content = new ContentManager(game.Services);
+            // Create a content manager, once, to load content used just by this scene.
+            if (content == null)
+            {
+                content = new ContentManager(game.Services);
+            }
             
             // Load the head model from the ContentManager.
             m = content.Load<Model>(filename);
@@ -150,6 +153,7 @@ namespace Kraken
                     textures[i++] = effect.Texture;
                 }
             }
+            m.Tag = textures;
 
             // Clone the effect, in order to apply its effect to the model
             foreach (ModelMesh mesh in m.Meshes)
@@ -198,6 +202,7 @@ namespace Kraken
             {
                 m = model_smile;
             }
+            Texture2D[] textures = (Texture2D[])m.Tag;
             // Render arm parts
             foreach (ModelMesh mesh in m.Meshes)
             {

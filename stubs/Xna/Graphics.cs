@@ -353,5 +353,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public class Model
     {
         public List<ModelMesh> Meshes = new List<ModelMesh>();
+
+        public object Tag { get; set; }
     }
 }
