@@ -38,6 +38,7 @@ namespace Kraken
         AudioEngine audioEngine;
         WaveBank waveBank;
         SoundBank soundBank;
+        Cue titleCue;
 
         public int getWidth()
         {
@@ -135,7 +136,7 @@ namespace Kraken
                 // clipping plane of 1500.    
                 projectionMatrix = Matrix.CreatePerspectiveFieldOfView(
                     MathHelper.PiOver4,
-                    Window.ClientBounds.Width / Window.ClientBounds.Height,
+                    (float)Window.ClientBounds.Width / Window.ClientBounds.Height,
                     .2f, 1500f);
                 // The camera sits 1000 units out on +Z looking at the origin. Together with the
                 // far plane of 1500, this keeps the z = 0 play plane well inside the view volume.
@@ -183,7 +184,8 @@ namespace Kraken
                     // A fresh Menu is built on every entry, so menu state never carries over
                     // between visits.
                     menu = new Menu(this);
-                    soundBank.PlayCue("Title");
+                    titleCue = soundBank.GetCue("Title");
+                    titleCue.Play();
                     // Clearing Components removes the particle systems that enemies added during
                     // play, so they stop updating and drawing on the menu.
                     Components.Clear();
@@ -194,7 +196,7 @@ namespace Kraken
                     map = new Map(this);
                     // Always begin the game by emerging
                     map.SetState(MapState.Emerging, LevelState.Level1);
-                    Cue cue = soundBank.GetCue("Title");
+                    Cue cue = titleCue;
                     cue.Stop(AudioStopOptions.AsAuthored);
                     soundBank.PlayCue("P_Intro");
                     break;

@@ -1,5 +1,5 @@
 // Stand-in for XNA 3.0's audio (Microsoft.Xna.Framework.Audio): it opens no file and plays
-// nothing; PlayCue names the cue on the console.
+// nothing; a cue names itself on the console when it plays, and when it stops while playing.
 using System;
 
 namespace Microsoft.Xna.Framework.Audio
@@ -18,7 +18,28 @@ namespace Microsoft.Xna.Framework.Audio
 
     public class Cue
     {
-        public void Stop(AudioStopOptions options) { }
+        private string name;
+        private bool playing;
+
+        internal Cue(string name)
+        {
+            this.name = name;
+        }
+
+        public void Play()
+        {
+            playing = true;
+            Console.WriteLine("Cue: " + name);
+        }
+
+        public void Stop(AudioStopOptions options)
+        {
+            if (playing)
+            {
+                Console.WriteLine("Cue stopped: " + name);
+            }
+            playing = false;
+        }
     }
 
     public class SoundBank
@@ -27,12 +48,12 @@ namespace Microsoft.Xna.Framework.Audio
 
         public void PlayCue(string name)
         {
-            Console.WriteLine("Cue: " + name);
+            GetCue(name).Play();
         }
 
         public Cue GetCue(string name)
         {
-            return new Cue();
+            return new Cue(name);
         }
     }
 }

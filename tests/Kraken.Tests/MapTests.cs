@@ -23,6 +23,7 @@ namespace Kraken.Tests
         {
             Game game = Play.Start();
             string cues = Play.Console(() => game.Step(Keys.Enter));
+            Assert.Contains("Cue stopped: Title", cues);
             Assert.Contains("Cue: P_Intro", cues);
             Assert.Equal(MapState.Emerging, State(game));
 

@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -24,6 +25,9 @@ namespace Kraken.Tests
             Assert.Equal("Kraken", game.Window.Title);
             Assert.Equal(GameState.Menu, State(game));
             Assert.Contains("Cue: Title", cues);
+            // The scene keeps the window's 4:3 shape: 100 units across show 3/4 as far as 100 up.
+            Vector3 seen = Vector3.Transform(new Vector3(100, 100, 0), game.getViewMatrix() * game.getProjectionMatrix());
+            Assert.Equal(0.75f, seen.X / seen.Y, 3);
         }
 
         [Fact]
