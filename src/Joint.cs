@@ -25,6 +25,7 @@ namespace Kraken
         private Game game;
         private Texture2D squidTexture;
         private VertexPositionNormalTexture[] vertices;
+        private VertexDeclaration vertexDeclaration;
 
         public Joint(Game game)
         {
@@ -35,6 +36,7 @@ namespace Kraken
             // The top joint needs five vertices for the fan drawn in Draw; every other joint uses
             // three for a single triangle.
             this.vertices = new VertexPositionNormalTexture[5];
+            this.vertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
             this.squidTexture = game.getContent().Load<Texture2D>("Resources/texture2");
         }
 
@@ -58,6 +60,7 @@ namespace Kraken
             this.game = game;
             this.squidTexture = game.getContent().Load<Texture2D>("Resources/texture2");
             this.vertices = new VertexPositionNormalTexture[3];
+            this.vertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
         }
 
         public bool MoveTowards(Enemy enemy, GameTime gameTime, float maxSpeed)
@@ -136,7 +139,7 @@ namespace Kraken
                 {
                     pass.Begin();
                    
-                    game.getDevice().VertexDeclaration = new VertexDeclaration(game.getDevice(),VertexPositionNormalTexture.VertexElements);
+                    game.getDevice().VertexDeclaration = vertexDeclaration;
                     // A fan of n vertices holds n - 2 triangles: three here for the five tip
                     // vertices.
                     game.getDevice().DrawUserPrimitives(PrimitiveType.TriangleFan, vertices, 0, vertices.Length - 2);
@@ -196,7 +199,7 @@ namespace Kraken
                 foreach (EffectPass pass in game.getEffect().CurrentTechnique.Passes)
                 {
                     pass.Begin();
-                    game.getDevice().VertexDeclaration = new VertexDeclaration(game.getDevice(),VertexPositionNormalTexture.VertexElements);
+                    game.getDevice().VertexDeclaration = vertexDeclaration;
                     // Three vertices make one triangle.
                     game.getDevice().DrawUserPrimitives(PrimitiveType.TriangleList, vertices, 0, vertices.Length / 3);
 

@@ -21,6 +21,7 @@ namespace Kraken
         private Texture2D squidTexture;
         private Texture2D suckerTexture;
         private VertexPositionNormalTexture[] vertices;
+        private VertexDeclaration vertexDeclaration;
 
 
         public Segment(Game game, Joint above, float length)
@@ -36,6 +37,7 @@ namespace Kraken
             squidTexture = game.getContent().Load<Texture2D>("Resources/texture2");
             suckerTexture = game.getContent().Load<Texture2D>("Resources/sucker");
             vertices = new VertexPositionNormalTexture[4];
+            vertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
         }
 
         /**
@@ -79,7 +81,7 @@ namespace Kraken
             {
                 pass.Begin();
 
-                game.getDevice().VertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
+                game.getDevice().VertexDeclaration = vertexDeclaration;
                 // Four vertices in a triangle fan make two triangles, one quad.
                 game.getDevice().DrawUserPrimitives(PrimitiveType.TriangleFan, vertices, 0, vertices.Length - 2);
 
@@ -148,7 +150,7 @@ namespace Kraken
             {
                 pass.Begin();
 
-                game.getDevice().VertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
+                game.getDevice().VertexDeclaration = vertexDeclaration;
                 game.getDevice().DrawUserPrimitives(PrimitiveType.TriangleFan, vertices, 0, vertices.Length - 2);
 
                 pass.End();
@@ -161,9 +163,13 @@ namespace Kraken
          */
         public void forceApplied(GameTime gameTime)
         {
-            // At zero elapsed milliseconds dt is zero and the divisions below give infinite or NaN
-            // values.
+            // At zero elapsed milliseconds no joint has moved, and the divisions below would give
+            // infinite or NaN values.
             int dt = gameTime.ElapsedGameTime.Milliseconds;
+            if (dt == 0)
+            {
+                return;
+            }
             float dx = getDX();
             float dy = getDY();
             
