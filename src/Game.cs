@@ -184,6 +184,11 @@ namespace Kraken
                     // A fresh Menu is built on every entry, so menu state never carries over
                     // between visits.
                     menu = new Menu(this);
+                    // The title cue from an earlier visit stops before a new one starts.
+                    if (titleCue != null)
+                    {
+                        titleCue.Stop(AudioStopOptions.AsAuthored);
+                    }
                     titleCue = soundBank.GetCue("Title");
                     titleCue.Play();
                     // Clearing Components removes the particle systems that enemies added during

@@ -62,8 +62,10 @@ namespace Kraken.Tests
             Assert.Equal(2, Selected(game));
             game.Step(Keys.Enter);
             Assert.Equal(GameState.Controls, State(game));
-            game.Step(Keys.Back);
+            string cues = Play.Console(() => game.Step(Keys.Back));
             Assert.Equal(GameState.Menu, State(game));
+            // The new menu's title cue takes the place of the one that was playing.
+            Assert.Contains("Cue stopped: Title", cues);
         }
 
         [Fact]
