@@ -152,8 +152,7 @@ namespace Microsoft.Xna.Framework
             {
                 return 0f;
             }
-            Vector3 dir = Direction;
-            float along = toCenter.X * dir.X + toCenter.Y * dir.Y + toCenter.Z * dir.Z;
+            float along = toCenter.X * Direction.X + toCenter.Y * Direction.Y + toCenter.Z * Direction.Z;
             float miss2 = toCenter.LengthSquared() - along * along;
             if (along < 0 || miss2 > radius2)
             {
