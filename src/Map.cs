@@ -23,11 +23,11 @@ namespace Kraken
         private Tentacle rightTentacle;
         private Head head;
         private Water water;
-        private SpriteBatch background;
+        private SpriteBatch spriteBatch;
         private SpriteFont buttonFont;
-        private Texture2D pre;
-        private Texture2D war;
-        private Texture2D mod;
+        private Texture2D prehistoricBackground;
+        private Texture2D modernBackground;
+        private Texture2D futureBackground;
         private Texture2D healthPearl;
         private Texture2D gameOver1;
         private Texture2D gameOver2;
@@ -76,9 +76,9 @@ namespace Kraken
         {
             this.game = game;
 
-            pre = game.getContent().Load<Texture2D>("Resources/prehistoric");
-            war = game.getContent().Load<Texture2D>("Resources/modern");
-            mod = game.getContent().Load<Texture2D>("Resources/future");
+            prehistoricBackground = game.getContent().Load<Texture2D>("Resources/prehistoric");
+            modernBackground = game.getContent().Load<Texture2D>("Resources/modern");
+            futureBackground = game.getContent().Load<Texture2D>("Resources/future");
 
             healthPearl = game.getContent().Load<Texture2D>("Resources/HealthPearl");
             gameOver1 = game.getContent().Load<Texture2D>("Resources/GameOver1");
@@ -97,7 +97,7 @@ namespace Kraken
             combo2 = game.getContent().Load<Texture2D>("Resources/Combo2");
             combo3 = game.getContent().Load<Texture2D>("Resources/Combo3");
 
-            background = new SpriteBatch(game.getDevice());
+            spriteBatch = new SpriteBatch(game.getDevice());
 
             combo = 0;
 
@@ -363,34 +363,34 @@ namespace Kraken
             game.getDevice().Clear(Color.LightBlue);
 
 
-            background.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             if (this.level == LevelState.Level1)
             {
-                background.Draw(pre, new Vector2(0, 0), Color.White);
+                spriteBatch.Draw(prehistoricBackground, new Vector2(0, 0), Color.White);
             }
             else if (level == LevelState.Level2)
             {
                 // Draw modern background
-                background.Draw(war, new Vector2(0, 0), Color.White);
+                spriteBatch.Draw(modernBackground, new Vector2(0, 0), Color.White);
             }
             else if (level == LevelState.Level3)
             {
                 // Draw future background
-                background.Draw(mod, new Vector2(0, 0), Color.White);
+                spriteBatch.Draw(futureBackground, new Vector2(0, 0), Color.White);
             }
 
             // draw health
-            background.Draw(healthSprite, new Rectangle(25, 25, 80, 30), Color.White);
+            spriteBatch.Draw(healthSprite, new Rectangle(25, 25, 80, 30), Color.White);
             // One pearl is drawn for each full 10 health, so 100 health shows 10 pearls and 9
             // health shows none. Negative health also shows none.
             for (int i = 0; i < (this.health / 10); i++)
             {
                 // draw health pearl
-                background.Draw(healthPearl, new Rectangle(120 + (i * 10), 25, 20, 20), Color.White);
+                spriteBatch.Draw(healthPearl, new Rectangle(120 + (i * 10), 25, 20, 20), Color.White);
             }
-            background.Draw(scoreSprite, new Rectangle(810, 25, 80, 30), Color.White);
-            background.DrawString(buttonFont, "" + this.score, new Vector2(900, 25), new Color(230, 216, 96));
-            background.Draw(timeSprite, new Rectangle(510, 25, 80, 30), Color.White);
+            spriteBatch.Draw(scoreSprite, new Rectangle(810, 25, 80, 30), Color.White);
+            spriteBatch.DrawString(buttonFont, "" + this.score, new Vector2(900, 25), new Color(230, 216, 96));
+            spriteBatch.Draw(timeSprite, new Rectangle(510, 25, 80, 30), Color.White);
             // draw game time
             int minute = (time / 1000) / 60;
             int second = (time / 1000) - (60 * minute);
@@ -400,8 +400,8 @@ namespace Kraken
             {
                 secondString = "0" + secondString;
             }
-            background.DrawString(buttonFont, "" + minute + ":" + secondString, new Vector2(600,25), new Color(230, 216, 96));
-            background.End();
+            spriteBatch.DrawString(buttonFont, "" + minute + ":" + secondString, new Vector2(600,25), new Color(230, 216, 96));
+            spriteBatch.End();
 
 
             // check to see if in a game state that draws enemies
@@ -431,29 +431,29 @@ namespace Kraken
             // check for level date heading push
             if (time < 2000)
             {
-                background.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
                 switch (this.level)
                 {
                     case (LevelState.Level1):
-                        background.Draw(prehistoricDate, new Vector2(300, 350), Color.White);
+                        spriteBatch.Draw(prehistoricDate, new Vector2(300, 350), Color.White);
                         break;
                     case (LevelState.Level2):
-                        background.Draw(currentDate, new Vector2(300, 350), Color.White);
+                        spriteBatch.Draw(currentDate, new Vector2(300, 350), Color.White);
                         break;
                     case (LevelState.Level3):
-                        background.Draw(futureDate, new Vector2(300, 350), Color.White);
+                        spriteBatch.Draw(futureDate, new Vector2(300, 350), Color.White);
                         break;
                     default:
                         break;
                 }
-                background.End();
+                spriteBatch.End();
             }
             if (state == MapState.Dying)
             {
-                background.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                background.Draw(gameOver1, new Vector2(100, 350), Color.White);
-                background.Draw(gameOver2, new Vector2(550, 350), Color.White);
-                background.End();
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Draw(gameOver1, new Vector2(100, 350), Color.White);
+                spriteBatch.Draw(gameOver2, new Vector2(550, 350), Color.White);
+                spriteBatch.End();
             }
         }
 
