@@ -201,8 +201,7 @@ namespace Kraken
                     map = new Map(this);
                     // Always begin the game by emerging
                     map.SetState(MapState.Emerging, LevelState.Level1);
-                    Cue cue = titleCue;
-                    cue.Stop(AudioStopOptions.AsAuthored);
+                    titleCue.Stop(AudioStopOptions.AsAuthored);
                     soundBank.PlayCue("P_Intro");
                     break;
             }
