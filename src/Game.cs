@@ -242,7 +242,7 @@ namespace Kraken
                 foreach (Keys k in tempKeys)
                 {
                     // determine if is keydown currently
-                    bool acceptedKey = false;
+                    bool heldBefore = false;
                     // A key counts as new only if it was not down in the previous frame. This
                     // gives one OnKeyPressed per physical press.
                     foreach (Keys k2 in pressedKeys)
@@ -250,11 +250,11 @@ namespace Kraken
                         // if this key is down previously, ignore
                         if (k == k2)
                         {
-                            acceptedKey = true;
+                            heldBefore = true;
                             break;
                         }
                     }
-                    if (acceptedKey == false)
+                    if (heldBefore == false)
                     {
                         // if the key is newly pressed do something
                         switch (state)
