@@ -56,7 +56,7 @@ namespace Kraken
             // 2) / size, so it tightens as the joint grows and loosens with a longer segment
             // above. Example: if lengthAbove / (SUCKER_SIZE / 2) works out to 2 and size is 2,
             // atan(1) gives pi/4 and maxBend is pi/2.
-            this.maxBend = (float)2 * (float)Math.Atan(lengthAbove / (Segment.SUCKER_SIZE / 2) / (this.size));
+            this.maxBend = 2 * (float)Math.Atan(lengthAbove / (Segment.SUCKER_SIZE / 2) / (this.size));
             this.game = game;
             this.squidTexture = game.getContent().Load<Texture2D>("Resources/texture2");
             this.vertices = new VertexPositionNormalTexture[3];
@@ -65,7 +65,6 @@ namespace Kraken
 
         public bool MoveTowards(Enemy enemy, GameTime gameTime, float maxSpeed)
         {
-            int elapsedTimeMilliseconds = gameTime.ElapsedGameTime.Milliseconds;
             Vector3 target = enemy.GetPosition();
             // Copies the position before moving so the swept line from old to new position can be
             // tested against the enemy.
