@@ -29,7 +29,7 @@ namespace Kraken
             LoadGraphicsContent(mod);
             this.angle = 0;
             this.rot = 0;
-            // The roll step is pi/1000 radians per update; the sway at line 74 reverses it once
+            // The roll step is pi/1000 radians per update; the sway in Update reverses it once
             // the roll passes about 5.6 degrees either way.
             this.inc = (float)Math.PI / 1000.0f;
 
