@@ -51,11 +51,11 @@ namespace Kraken
             Segment segment = null;
             float x = bottom.getPosition().X;
             float y = bottom.getPosition().Y;
-            int i2 = 0;
+            int jointIndex = 0;
             while (!below.isTop()) {
                 // Lays the tentacle out in a sine curl; the divisor works out as 15 in integer
                 // math, so 20 joints cover more than one full half-wave.
-                float dir = (float)Math.Sin(i2 * Math.PI / (SEGMENT_COUNT * 3 / 4));
+                float dir = (float)Math.Sin(jointIndex * Math.PI / (SEGMENT_COUNT * 3 / 4));
                 if (suckerSide == Side.RIGHT) {
                     dir *= -1;
                 }
@@ -69,7 +69,7 @@ namespace Kraken
                 y += (float)Math.Sin(dir) * segment.getLength();
                 below.setPosition(new Vector3(x, y, 0f));
 
-                i2++;
+                jointIndex++;
             }
         }
 
