@@ -11,26 +11,26 @@ namespace Kraken
     {
         private SpriteBatch spriteBatch;
         private Texture2D waterSprite;
-        private float highlightColor;
-        private float highlightDirection;
+        private float waveOffset;
+        private float waveDirection;
 
         public Water(Game game)
         {
             this.spriteBatch = new SpriteBatch(game.getDevice());
             this.waterSprite = game.getContent().Load<Texture2D>("Resources/wave");
-            this.highlightColor = 0.0f;
-            this.highlightDirection = 0.2f;
+            this.waveOffset = 0.0f;
+            this.waveDirection = 0.2f;
         }
 
         public void Update(GameTime gameTime)
         {
-            this.highlightColor += this.highlightDirection;
+            this.waveOffset += this.waveDirection;
 
-            // highlightColor swings between 0 and 50 at 0.2 per update, about 250 updates each
-            // way; it is a pixel offset, not a colour.
-            if (this.highlightColor >= 50 || this.highlightColor <= 0)
+            // waveOffset swings between 0 and 50 pixels at 0.2 per update, about 250 updates
+            // each way.
+            if (this.waveOffset >= 50 || this.waveOffset <= 0)
             {
-                this.highlightDirection *= -1;
+                this.waveDirection *= -1;
             }
         }
 
@@ -43,7 +43,7 @@ namespace Kraken
             //draw light front (goes far from the map)
             for (x = -1; x < 10; x++)
             {
-                spriteBatch.Draw(waterSprite, new Vector2(x * 200 + highlightColor, 468.0f), Color.Blue);
+                spriteBatch.Draw(waterSprite, new Vector2(x * 200 + waveOffset, 468.0f), Color.Blue);
             }
 
             //draw dark middle
@@ -51,13 +51,13 @@ namespace Kraken
             {
                 // The middle row moves against the other two, and its 20-pixel shift staggers the
                 // crests.
-                spriteBatch.Draw(waterSprite, new Vector2(x * 200 - highlightColor + 20, 464.0f), Color.CornflowerBlue);
+                spriteBatch.Draw(waterSprite, new Vector2(x * 200 - waveOffset + 20, 464.0f), Color.CornflowerBlue);
             }
 
             //draw light end (comes close to map)
             for (x = -1; x < 10; x++)
             {
-                spriteBatch.Draw(waterSprite, new Vector2(x * 200 + highlightColor + 40, 460.0f), Color.LightBlue);
+                spriteBatch.Draw(waterSprite, new Vector2(x * 200 + waveOffset + 40, 460.0f), Color.LightBlue);
             }
 
             this.spriteBatch.End();
