@@ -35,11 +35,11 @@ namespace Kraken
         private Matrix scale;
 
         /// <summary>
-        /// rot and rot2 track the accumulated Y rock and X nod angles in radians. inc and inc2 are
-        /// the per-call steps for each.
+        /// rockAngle and nodAngle track the accumulated Y rock and X nod in radians. rockStep and
+        /// nodStep are the per-call steps for each.
         /// </summary>
-        private float rot, rot2;
-        private float inc, inc2;
+        private float rockAngle, nodAngle;
+        private float rockStep, nodStep;
 
         private int laughCount;
 
@@ -56,10 +56,10 @@ namespace Kraken
             // some constants
             rotation = Matrix.Identity;
             scale = Matrix.CreateScale(10);
-            rot = 0; rot2 = 0;
+            rockAngle = 0; nodAngle = 0;
             // 0.001 rad per Update: a full sweep from -PI/8 to +PI/8 takes roughly 785 calls.
-            inc = 0.001f;
-            inc2 = 0.01f;
+            rockStep = 0.001f;
+            nodStep = 0.01f;
 
             // set up laugh thing
             laughCount = 0;
@@ -110,21 +110,21 @@ namespace Kraken
         /// <returns></returns>
         public int Laugh()
         {
-            if (rot2 < -MathHelper.PiOver4 / 2) 
+            if (nodAngle < -MathHelper.PiOver4 / 2) 
             {
                 // Flipping with doubling here and halving at the top keeps the step alternating
                 // between +0.01 and -0.005 rather than growing.
-                inc2 = -inc2*2;
+                nodStep = -nodStep*2;
             } 
-            else if (rot2 > MathHelper.PiOver4 / 2)
+            else if (nodAngle > MathHelper.PiOver4 / 2)
             {
-                inc2 = -inc2/2;
+                nodStep = -nodStep/2;
                 laughCount++;
             }
-            rot2 += inc2;
+            nodAngle += nodStep;
             // The nod is multiplied into the same matrix as the side-to-side rock, so both motions
             // add up in the drawn pose.
-            rotation = rotation * Matrix.CreateRotationX(inc2);
+            rotation = rotation * Matrix.CreateRotationX(nodStep);
             return laughCount;
         }
 
@@ -175,12 +175,12 @@ namespace Kraken
         public void Update()
         {
             // if the head has turned far enough then turn the other way
-            if ((rot < -MathHelper.PiOver4 / 2) || (rot > MathHelper.PiOver4 / 2)) 
+            if ((rockAngle < -MathHelper.PiOver4 / 2) || (rockAngle > MathHelper.PiOver4 / 2)) 
             {
-                inc = -inc;
+                rockStep = -rockStep;
             }
-            rot += inc;
-            rotation = rotation * Matrix.CreateRotationY(inc);
+            rockAngle += rockStep;
+            rotation = rotation * Matrix.CreateRotationY(rockStep);
 
         }
 
