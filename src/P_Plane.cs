@@ -12,7 +12,7 @@ namespace Kraken
     internal class P_Plane : Plane
     {
         protected Model prop;
-        protected Texture2D[] textures2;
+        protected Texture2D[] propTextures;
 
         private Vector3 propPos;
         private Matrix propRotation;
@@ -59,12 +59,12 @@ namespace Kraken
             // Unload frees both.
             prop = content.Load<Model>("Resources/P_Planepropellar");
             i = 0;
-            textures2 = new Texture2D[7];
+            propTextures = new Texture2D[7];
             foreach (ModelMesh mesh in prop.Meshes)
             {
                 foreach (BasicEffect effect in mesh.Effects)
                 {
-                    textures2[i++] = effect.Texture;
+                    propTextures[i++] = effect.Texture;
                 }
             }
 
@@ -151,7 +151,7 @@ namespace Kraken
                     effect.Parameters["xLightDirection"].SetValue(new Vector3(-0.5f, 0.5f, -1));
                     effect.Parameters["xAmbient"].SetValue(0.4f);
                     effect.Parameters["xProjection"].SetValue(projection);
-                    effect.Parameters["xTexture"].SetValue(textures2[i++]);
+                    effect.Parameters["xTexture"].SetValue(propTextures[i++]);
                 }
                 mesh.Draw();
             }
