@@ -197,12 +197,10 @@ namespace Kraken
             float relative = myAngle - belowAngle;
             // Wraps the relative angle into (-pi, pi] so that the bend clamp acts on the shorter
             // way round.
-            for (; relative <= -Math.PI; relative += (float)Math.PI * 2)
-            {
-            };
-            for (; relative > Math.PI; relative -= (float)Math.PI * 2)
-            {
-            };
+            while (relative <= -Math.PI)
+                relative += (float)Math.PI * 2;
+            while (relative > Math.PI)
+                relative -= (float)Math.PI * 2;
 
             float maxBend = below.getMaxBend();
             if (relative < -maxBend)
