@@ -76,8 +76,7 @@ namespace Kraken
 
         public override void Update(GameTime gameTime)
         {
-            float dt;
-            dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             switch (state) 
             {
                 case EnemyState.Moving:
