@@ -117,12 +117,10 @@ namespace Kraken
             KeyboardState keys = Keyboard.GetState();
             GamePadState pad = GamePad.GetState(PlayerIndex.One);
 
-            GamePadThumbSticks sticks = pad.ThumbSticks;
-
             // Up and down take priority over selecting. While a direction is held, A or Enter is
             // ignored in that frame. The stick must pass ±0.9 so small tilts do not move the
             // selection.
-            if  (sticks.Left.Y > 0.9 || keys.IsKeyDown(Keys.W) || keys.IsKeyDown(Keys.Up))
+            if (pad.ThumbSticks.Left.Y > 0.9 || keys.IsKeyDown(Keys.W) || keys.IsKeyDown(Keys.Up))
             {
                 MoveUp();
             }
