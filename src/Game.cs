@@ -221,7 +221,7 @@ namespace Kraken
             KeyboardState keystate = Keyboard.GetState();
 
             // accept keyboard input
-            Keys[] tempKeys = keystate.GetPressedKeys();
+            Keys[] currentKeys = keystate.GetPressedKeys();
 
             GamePadState xbState = GamePad.GetState(PlayerIndex.One);
 
@@ -239,7 +239,7 @@ namespace Kraken
             // keyboard input
             if (pressedKeys != null)
             {
-                foreach (Keys k in tempKeys)
+                foreach (Keys k in currentKeys)
                 {
                     // determine if is keydown currently
                     bool heldBefore = false;
@@ -287,7 +287,7 @@ namespace Kraken
                 }
             }
             // save the newly pressed keys
-            pressedKeys = tempKeys;
+            pressedKeys = currentKeys;
 
             // update current screen
             switch (state)
