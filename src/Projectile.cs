@@ -20,6 +20,7 @@ namespace Kraken
         private float rotation;
         private Texture2D texture;
         private VertexPositionNormalTexture[] vertices;
+        private VertexDeclaration vertexDeclaration;
         private ProjectileState state;
 
         public Projectile(Game game, Vector3 position, Vector3 target)
@@ -27,6 +28,7 @@ namespace Kraken
             this.game = game;
             this.position = position;
             this.target = target;
+            vertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
             state = ProjectileState.Moving;
         }
 
@@ -97,7 +99,7 @@ namespace Kraken
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
                 pass.Begin();
-                game.getDevice().VertexDeclaration = new VertexDeclaration(game.getDevice(), VertexPositionNormalTexture.VertexElements);
+                game.getDevice().VertexDeclaration = vertexDeclaration;
                 game.getDevice().DrawUserPrimitives(PrimitiveType.TriangleFan, vertices, 0, vertices.Length - 2);
                 pass.End();
             }
